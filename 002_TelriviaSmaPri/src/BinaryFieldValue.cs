@@ -60,7 +60,7 @@ namespace Telrivia.SmaPri
 				FillingType filling = FillingTypeConverter.ValueOfFileData(fileData.Filling);
 
 				// 入力文字数が印刷数より少なく、不足データを埋める方法が指定されている場合
-				if (filling != FillingType.None && length > printValueBytes.Length)
+				if (filling != FillingType.NotFill && length > printValueBytes.Length)
 				{
 					// Pads only when a filling method is set; for example, Length 8 with 5 bytes
 					// gives 8 bytes.

@@ -659,7 +659,7 @@ namespace Telrivia.SmaPri
 			else
 			{
 				PriceCalculationType calculation = PriceCalculationTypeConverter.ValueOfFileData(fileData.Calculation);
-				if (calculation == PriceCalculationType.NotCalculate)
+				if (calculation == PriceCalculationType.NoCalculation)
 				{
 					result = null;
 				}

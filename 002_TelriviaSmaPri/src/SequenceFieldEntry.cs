@@ -1,6 +1,5 @@
 using System;
 using System.Globalization;
-using Telrivia.SmaPri.FilesProxy.SystemConfiguration.Layout.Item;
 
 namespace Telrivia.SmaPri
 {

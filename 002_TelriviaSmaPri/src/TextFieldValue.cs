@@ -87,7 +87,7 @@ namespace Telrivia.SmaPri
 						FillingType fillingType = FillingTypeConverter.ValueOfFileData (fileData.Filling);
 
 						// 不足するバイト数が存在する場合
-						if (fillingType != FillingType.None && dataLength > byteValue.Length)
+						if (fillingType != FillingType.NotFill && dataLength > byteValue.Length)
 						{
 							// Pads up to the fixed length only when a filling type is set.
 							// Example: length 8 with 5 bytes gives 8 bytes.

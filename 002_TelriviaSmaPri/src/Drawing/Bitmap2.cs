@@ -6,6 +6,8 @@ using System.Runtime.InteropServices;
 
 namespace Telrivia.SmaPri.Drawing
 {
+	using Bitmap = System.Drawing.Bitmap;
+
 	/// <summary>
 	/// Locks a 1bpp bitmap for its whole lifetime and edits a managed copy of its bits. Changes
 	/// reach the Bitmap only when Dispose copies them back and unlocks.

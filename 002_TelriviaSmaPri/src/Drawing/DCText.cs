@@ -144,7 +144,7 @@ namespace Telrivia.SmaPri.Drawing {
 
 			// World transforms need GM_ADVANCED. The previous mode is kept so Dispose can restore
 			// it before the handle is released.
-			this.mGraphicsModeOld = SetGraphicsMode(this.mhDC, (int)GraphicsMode.GM_ADVANCED);
+			this.mGraphicsModeOld = SetGraphicsMode(this.mhDC, (int)GraphicsModeTypes.GM_ADVANCED);
 		}
 		
 		/// <summary>
@@ -299,7 +299,7 @@ namespace Telrivia.SmaPri.Drawing {
 			LOGFONT font = this.mFont;
 			// Measures at normal weight, so bold and thin settings share the normal-weight size.
 			if (this.mUseNormalWidth) {
-				font.lfWeight = (int)FontWeights.FW_NORMAL;
+				font.lfWeight = (int)LogFontWeight.FW_NORMAL;
 			}
 			IntPtr hFont = DCText.CreateFont(font);
 			if (hFont == IntPtr.Zero) {
@@ -357,7 +357,7 @@ namespace Telrivia.SmaPri.Drawing {
 			// フォント準備
 			LOGFONT font = this.mFont;
 			if (this.mUseNormalWidth) {
-				font.lfWeight = (int)FontWeights.FW_NORMAL;
+				font.lfWeight = (int)LogFontWeight.FW_NORMAL;
 			}
 			IntPtr hFont = DCText.CreateFont(font);
 			if (hFont == IntPtr.Zero) {
@@ -538,9 +538,9 @@ namespace Telrivia.SmaPri.Drawing {
 			}
 			// The normal-weight handle exists only when the weight differs. Zero tells
 			// DrawTextFormat to draw each line directly instead of spreading it.
-			if (this.mUseNormalWidth && this.mFont.lfWeight != (int)FontWeights.FW_NORMAL) {
+			if (this.mUseNormalWidth && this.mFont.lfWeight != (int)LogFontWeight.FW_NORMAL) {
 				LOGFONT logFont = this.mFont;
-				logFont.lfWeight = (int)FontWeights.FW_NORMAL;
+				logFont.lfWeight = (int)LogFontWeight.FW_NORMAL;
 				hFontNormal = DCText.CreateFont(logFont);
 			} else {
 				hFontNormal = IntPtr.Zero;
@@ -549,7 +549,7 @@ namespace Telrivia.SmaPri.Drawing {
 			try {
 				// 変換設定退避・設定
 				int mapModeOld = DCText.SetMapMode(this.mhDC, (int)this.mMapMode);
-				int bkModeOld = DCText.SetBkMode(this.mhDC, (int)BkModeTypes.TRANSPARENT);
+				int bkModeOld = DCText.SetBkMode(this.mhDC, (int)BackgroundMode.TRANSPARENT);
 				// COLORREF is 0x00BBGGRR, so the bytes are reordered and alpha is dropped.
 				// Example: R 0x12, G 0x34, B 0x56 gives 0x563412.
 				int backColorOld = (this.mBkColor.B << 16) | (this.mBkColor.G << 8) | this.mBkColor.R;
@@ -609,7 +609,7 @@ namespace Telrivia.SmaPri.Drawing {
 			
 			LOGFONT correctFont = font;
 			// A normal-weight font needs no correction and is returned unchanged.
-			if (correctFont.lfWeight == (int)FontWeights.FW_NORMAL) {
+			if (correctFont.lfWeight == (int)LogFontWeight.FW_NORMAL) {
 				return correctFont;
 			}
 
@@ -618,7 +618,7 @@ namespace Telrivia.SmaPri.Drawing {
 			int checkStringLength = checkString.Length;
 
 			// フォント準備
-			correctFont.lfWeight = (int)FontWeights.FW_NORMAL;
+			correctFont.lfWeight = (int)LogFontWeight.FW_NORMAL;
 			IntPtr hFont = DCText.CreateFont(correctFont);
 			if (hFont == IntPtr.Zero) {
 				throw new Win32Exception(Marshal.GetLastWin32Error());
@@ -1142,7 +1142,7 @@ namespace Telrivia.SmaPri.Drawing {
 				}
 
 				// 描画設定退避・設定
-				int oldBkMode = DCText.SetBkMode(this.mhDC, (int)BkModeTypes.TRANSPARENT);
+				int oldBkMode = DCText.SetBkMode(this.mhDC, (int)BackgroundMode.TRANSPARENT);
 				try {
 					fixed (char* lpSpace = draw) {
 						DCText.TextOut(this.mhDC, drawingRectangle.X, drawingRectangle.Y, lpSpace, draw.Length);

@@ -724,7 +724,7 @@ namespace Telrivia.SmaPri.Drawing
 					{
 						Color color = transBitmap2.GetPixel(x, y);
 
-						int argb = Bitmap.GetIntColor(color.A,
+						int argb = Telrivia.SmaPri.Bitmap.GetIntColor(color.A,
 								color.R,
 								color.G,
 								color.B);
