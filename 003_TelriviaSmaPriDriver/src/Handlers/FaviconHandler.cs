@@ -20,8 +20,12 @@ namespace Telrivia.SmaPri.Driver.Handlers
         string iconPath = Path.Combine(executablePath, "favicon.ico");
 
         long size = 0;
-        using (var sourceStream = new FileStream(iconPath, FileMode.Open))
+        using (var sourceStream = new FileStream(iconPath, FileMode.Open, FileAccess.Read))
         {
+          httpResponse.StatusCode = 200;
+          httpResponse.ContentType = "image/vnd.microsoft.icon";
+          httpResponse.ContentLength64 = sourceStream.Length;
+
           var destStream = httpResponse.OutputStream;
           var buffer = new byte[1024];
           int readSize = sourceStream.Read(buffer, 0, buffer.Length);
@@ -35,9 +39,6 @@ namespace Telrivia.SmaPri.Driver.Handlers
           }
         }
 
-        httpResponse.StatusCode = 200;
-        httpResponse.ContentType = "image/vnd.microsoft.icon";
-        httpResponse.ContentLength64 = size;
       }
       catch
       {

@@ -185,7 +185,7 @@ namespace Telrivia.SmaPri.Driver.Handlers
             try {
                 // プリンタドライバで印刷するか
                 PrinterDriver printerDriver;
-                if (userDefaults.DestinationType == DestinationType.PrinterDriver) {
+                if (userDefaults.DestinationType == DestinationType.Driver) {
                     // プリンタドライバ モニタを起動
                     printerDriver = PrinterDriver.Create(userDefaults.PrinterDriverName);
                 } else {
@@ -263,7 +263,7 @@ namespace Telrivia.SmaPri.Driver.Handlers
                                 string spoolerJobName;
                                 System.Collections.Generic.IList<byte[]> printCommand;
                                 using (FormatCommandBuilder commandBuilder = new FormatCommandBuilder(formats)) {
-                                    int printCommandCount = commandBuilder.GetPrintCommandCount();
+                                    int printCommandCount = commandBuilder.GetPrintCommandPageCount();
                                     writer = new CommandWriter(mPrinterConnection, printerDriver, printCommandCount);
                                     spoolerJobName = FormatPrintHandler.GetSpoolerJobName(parameters);
                                     if (string.IsNullOrEmpty(spoolerJobName)) {

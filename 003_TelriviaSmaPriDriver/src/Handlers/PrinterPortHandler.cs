@@ -39,7 +39,7 @@ namespace Telrivia.SmaPri.Driver.Handlers
       // デフォルト設定
       var userDefaults = UserDefaults.StandardUserDefaults;
       var destinationType = userDefaults.DestinationType;
-      if (destinationType == DestinationType.PrinterDriver)
+      if (destinationType == DestinationType.Driver)
       {
         printerDriverName = userDefaults.PrinterDriverName;
         connectedPrinter = null;
@@ -123,7 +123,7 @@ namespace Telrivia.SmaPri.Driver.Handlers
       {
         var response = new Telrivia.SmaPri.Driver.Handlers.Response(parameters, httpResponse);
 
-        if (destinationType == DestinationType.PrinterDriver)
+        if (destinationType == DestinationType.Driver)
         {
           response.Output(Telrivia.SmaPri.Driver.Handlers.Response.ResultTypes.OK, path, resultMessage, printerDriverName, bluetoothDeviceList, printerDriverNameArray);
         }

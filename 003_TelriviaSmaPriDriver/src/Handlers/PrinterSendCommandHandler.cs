@@ -73,7 +73,7 @@ namespace Telrivia.SmaPri.Driver.Handlers
       try
       {
         PrinterDriver spooler;
-        if (userDefaults.DestinationType == DestinationType.PrinterDriver)
+        if (userDefaults.DestinationType == DestinationType.Driver)
         {
           spooler = PrinterDriver.Create(userDefaults.PrinterDriverName);
         }

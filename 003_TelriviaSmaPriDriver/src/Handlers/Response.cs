@@ -16,7 +16,6 @@ using Telrivia.Printers;
 
 using Telrivia.SmaPri.Driver.Formats;
 using Telrivia.SmaPri.Driver.Tables;
-using Telrivia.SmaPri.Driver.Actions;
 using Telrivia.SmaPri.Utility;
 
 namespace Telrivia.SmaPri.Driver.Handlers
@@ -1142,13 +1141,13 @@ namespace Telrivia.SmaPri.Driver.Handlers
 
                 switch (printer.Protocol)
                 {
-                    case PrinterProtocolType.Standard:
+                    case PrinterProtocolType.Status3:
                         protocoleValue = "status3";
                         break;
-                    case PrinterProtocolType.Lapin:
+                    case PrinterProtocolType.Status3Lapin:
                         protocoleValue = "status3_lapin";
                         break;
-                    case PrinterProtocolType.StandardSpp:
+                    case PrinterProtocolType.Status4:
                         protocoleValue = "status4";
                         break;
                     default:
@@ -1324,7 +1323,7 @@ namespace Telrivia.SmaPri.Driver.Handlers
             string value;
             switch (protocol)
             {
-                case PrinterProtocolType.Lapin:
+                case PrinterProtocolType.Status3Lapin:
                     value = "lapin";
                     break;
                 default:

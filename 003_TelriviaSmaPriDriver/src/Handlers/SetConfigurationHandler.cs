@@ -73,7 +73,7 @@ namespace Telrivia.SmaPri.Driver.Handlers
                 }
 
                 // プリンタドライバ出力先の名前
-                string destinationPrinterDriverName = Enum.GetName(typeof(DestinationType), DestinationType.PrinterDriver);
+                string destinationPrinterDriverName = Enum.GetName(typeof(DestinationType), DestinationType.Driver);
 
                 // プリンタドライバ名
                 string printerDriverName;
@@ -309,7 +309,7 @@ namespace Telrivia.SmaPri.Driver.Handlers
             {
                 // 特定の指定あり
                 useSpecificParameters = true;
-                string bluetoothTypeString = Enum.GetName(typeof(DestinationType), DestinationType.BluetoothPrinter);
+                string bluetoothTypeString = Enum.GetName(typeof(DestinationType), DestinationType.Bluetooth);
                 // Bluetooth is the only interface name accepted here; anything else is rejected as
                 // a parameter error.
                 if (string.Compare(printerInterfaceTypeString, bluetoothTypeString, true, System.Globalization.CultureInfo.InvariantCulture) == 0)
@@ -375,22 +375,22 @@ namespace Telrivia.SmaPri.Driver.Handlers
             else
             {
                 useSpecificParameters = true;
-                string protocolUtBatchString = Enum.GetName(typeof(PrinterType), PrinterType.Ut);
-                string protocolPtBatchString = Enum.GetName(typeof(PrinterType), PrinterType.Pt);
-                string protocolXlString = Enum.GetName(typeof(PrinterType), PrinterType.Xl);
+                string protocolUtBatchString = Enum.GetName(typeof(PrinterType), PrinterType.Mobile);
+                string protocolPtBatchString = Enum.GetName(typeof(PrinterType), PrinterType.Status3);
+                string protocolXlString = Enum.GetName(typeof(PrinterType), PrinterType.Status4_1Port);
                 // Each protocol name is compared case-insensitively with its PrinterType name, and
                 // the matching PrinterProtocolType is chosen.
                 if (String.Compare(protocolString, protocolUtBatchString, true, System.Globalization.CultureInfo.InvariantCulture) == 0)
                 {
-                    protocolType = PrinterProtocolType.Ut;
+                    protocolType = PrinterProtocolType.Status3Lapin;
                 }
                 else if (String.Compare(protocolString, protocolPtBatchString, true, System.Globalization.CultureInfo.InvariantCulture) == 0)
                 {
-                    protocolType = PrinterProtocolType.Pt;
+                    protocolType = PrinterProtocolType.Status3;
                 }
                 else if (String.Compare(protocolString, protocolXlString, true, System.Globalization.CultureInfo.InvariantCulture) == 0)
                 {
-                    protocolType = PrinterProtocolType.Xl;
+                    protocolType = PrinterProtocolType.Status4;
                 }
                 else
                 {

@@ -183,7 +183,7 @@ namespace Telrivia.SmaPri.Driver.Strings {
         }
         
         /// <summary>
-        ///   指定できる値は &apos;{0}&apos; のみです。({1}) との一致を検索します。
+        ///   指定できる値は &apos;{0}&apos; または &apos;{1}&apos; の どちらかです。 との一致を検索します。
         /// </summary>
         internal static string InvalidEnumParameter2 {
             get {
@@ -192,7 +192,7 @@ namespace Telrivia.SmaPri.Driver.Strings {
         }
         
         /// <summary>
-        ///   指定できる値は &apos;{0}&apos; または &apos;{1}&apos; の どちらかです。({2}) との一致を検索します。
+        ///   指定できる値は &apos;{0}&apos; または &apos;{1}&apos; または &apos;{2}&apos; の どれかです。 との一致を検索します。
         /// </summary>
         internal static string InvalidEnumParameter3 {
             get {
@@ -201,7 +201,7 @@ namespace Telrivia.SmaPri.Driver.Strings {
         }
         
         /// <summary>
-        ///   指定できる値は &apos;{0}&apos; または &apos;{1}&apos; または &apos;{2}&apos; の どれかです。({3}) との一致を検索します。
+        ///   指定できる値は &apos;{0}&apos; または &apos;{1}&apos; または &apos;{2}&apos; または &apos;{3}&apos; の どれかです。 との一致を検索します。
         /// </summary>
         internal static string InvalidEnumParameter4 {
             get {
