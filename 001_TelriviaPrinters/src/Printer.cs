@@ -1046,7 +1046,7 @@ namespace Telrivia.Printers
 			if (data[0] != Printer.Stx)
 				return true;
 
-			var crcData = CalculateCrc(data, 2, data.Length - 2);
+			var crcData = CalculateCrc(data, 1, data.Length - 2);
 
 			bool flag = true;
 

@@ -618,7 +618,7 @@ namespace Telrivia.SmaPri.Driver.Config
                 // Must match the escape character used in the command text built above.
                 args.Add("__escape_character", "^");
                 args.Add("__encoding", "text");
-                args.Add("__spooler_job_name", Telrivia.SmaPri.Driver.Config.Strings.DisplayStrings.TestPrint);
+                args.Add("__setting_job_name", Telrivia.SmaPri.Driver.Config.Strings.DisplayStrings.TestPrint);
                 using (WebClient client = new WebClient())
                 {
                     client.Encoding = Encoding.UTF8;

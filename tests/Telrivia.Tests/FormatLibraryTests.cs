@@ -25,7 +25,7 @@ namespace Telrivia.Tests
             Telrivia.SmaPri.Index index = Extract();
 
             Assert.Equal("MinimalTest", index.ProjectName);
-            Assert.Equal(new[] { "1:Label1", "2:Label2" }, index.GetFormats().Select(f => f.IdNumber + ":" + f.Name));
+            Assert.Equal(new[] { "1:Label1", "2:Label2", "3:Logo" }, index.GetFormats().Select(f => f.IdNumber + ":" + f.Name));
         }
 
         [Fact]

@@ -51,11 +51,11 @@ namespace Telrivia.Tests
             Assert.Equal("OK", Text(byUrl, "/response/result"));
             Assert.Equal("/Format", Text(byUrl, "/response/function"));
             Assert.Equal("TestPrinter", Text(byUrl, "/response/printer"));
-            Assert.Equal(new[] { "1:Label1", "2:Label2" }, Formats(byUrl));
+            Assert.Equal(new[] { "1:Label1", "2:Label2", "3:Logo" }, Formats(byUrl));
 
             XmlDocument attached = mHost.PostFile("/Format", new NameValueCollection(), "__format_archive_attach", mArchive);
             Assert.Equal("OK", Text(attached, "/response/result"));
-            Assert.Equal(new[] { "1:Label1", "2:Label2" }, Formats(attached));
+            Assert.Equal(new[] { "1:Label1", "2:Label2", "3:Logo" }, Formats(attached));
         }
 
         [Fact]

@@ -763,7 +763,7 @@ namespace Telrivia.SmaPri.Driver.Handlers
                 // URL指定の判定
                 Uri u;
                 try {
-                    u = new Uri(inputValue);
+                    u = inputValue.StartsWith("/", StringComparison.Ordinal) ? null : new Uri(inputValue);
                 } catch {
                     u = null;
                 }

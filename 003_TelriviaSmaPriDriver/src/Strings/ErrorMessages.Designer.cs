@@ -255,7 +255,7 @@ namespace Telrivia.SmaPri.Driver.Strings {
         }
         
         /// <summary>
-        ///   入力値が正しくありません。 と一致する文字列を検索します。
+        ///   入力値が正しくありません。 &apos;{0}&apos;: {1} と一致する文字列を検索します。
         /// </summary>
         internal static string InvalidInputValue {
             get {
