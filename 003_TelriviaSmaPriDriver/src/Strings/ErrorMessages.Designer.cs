@@ -219,7 +219,7 @@ namespace Telrivia.SmaPri.Driver.Strings {
         }
         
         /// <summary>
-        ///   パラメータ &apos;{0}&apos; は パラメータ &apos;{1}&apos; と同時には指定できません との一致を検索します。
+        ///   パラメータ &apos;{0}&apos; は パラメータ &apos;{1}&apos; と同時には指定できません ({2}) との一致を検索します。
         /// </summary>
         internal static string InvalidExclusiveParameterWithDetailMessage {
             get {
@@ -237,7 +237,7 @@ namespace Telrivia.SmaPri.Driver.Strings {
         }
         
         /// <summary>
-        ///   フォームのバーションフォーマットが正しくありません との一致を検索します。
+        ///   フォームのバーションフォーマットが正しくありません ({0}) との一致を検索します。
         /// </summary>
         internal static string InvalidIndexVersion {
             get {
@@ -246,7 +246,7 @@ namespace Telrivia.SmaPri.Driver.Strings {
         }
         
         /// <summary>
-        ///   フォームのバーションフォーマットが正しくありません との一致を検索します。
+        ///   フォームのバーションフォーマットが正しくありません ({0}: {1}) との一致を検索します。
         /// </summary>
         internal static string InvalidIndexVersionWithDetailMessage {
             get {
@@ -291,7 +291,7 @@ namespace Telrivia.SmaPri.Driver.Strings {
         }
         
         /// <summary>
-        ///   パラメータ値が正しくありません との一致を検索します。
+        ///   パラメータ値が正しくありません (&apos;{0}&apos;) との一致を検索します。
         /// </summary>
         internal static string InvalidParameter {
             get {
@@ -309,7 +309,7 @@ namespace Telrivia.SmaPri.Driver.Strings {
         }
         
         /// <summary>
-        ///   パラメータ値が正しくありません との一致を検索します。
+        ///   パラメータ値が正しくありません (&apos;{0}&apos;: {1}) との一致を検索します。
         /// </summary>
         internal static string InvalidParameterWithDetailMessage {
             get {
