@@ -565,7 +565,7 @@ namespace Telrivia.SmaPri.Driver.Config
                 try
                 {
                     FileVersionInfo serviceVersion = this.GetServiceVersionInfo();
-                    version = (serviceVersion != null) ? serviceVersion.ProductVersion : String.Empty;
+                    version = ((serviceVersion != null) ? serviceVersion.ProductVersion : null) ?? String.Empty;
                 }
                 catch
                 {

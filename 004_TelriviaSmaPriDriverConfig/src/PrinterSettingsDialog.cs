@@ -90,7 +90,7 @@ namespace Telrivia.SmaPri.Driver.Config
 
 				if ( this.radioButtonPrinterDriver.Checked == true )
 				{
-					destinationType = DestinationType.Printer;
+					destinationType = DestinationType.Driver;
 				}
 				else if ( this.radioButtonBluetooth.Checked == true )
 				{
@@ -98,7 +98,7 @@ namespace Telrivia.SmaPri.Driver.Config
 				}
 				else
 				{
-					destinationType = DestinationType.Printer;
+					destinationType = DestinationType.Driver;
 				}
 
 				return destinationType;
@@ -108,7 +108,7 @@ namespace Telrivia.SmaPri.Driver.Config
 			{
 				// A value other than Printer or Bluetooth clears both buttons, and the getter then
 				// reports Printer.
-				this.radioButtonPrinterDriver.Checked = ( value == DestinationType.Printer );
+				this.radioButtonPrinterDriver.Checked = ( value == DestinationType.Driver );
 				this.radioButtonBluetooth.Checked     = ( value == DestinationType.Bluetooth );
 				this.UpdateDestinationTypeEnabled();
 			}
