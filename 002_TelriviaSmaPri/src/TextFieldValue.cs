@@ -196,7 +196,7 @@ namespace Telrivia.SmaPri
 					Int32 fieldWidth = settings.FieldWidth;
 					Int32 fieldHeight = settings.FieldHeight;
 					Int32 textSize = settings.FontHeight;
-					Single textScaleX = settings.FontWidthScaleFactor;
+					Single textScaleX = Single.IsNaN (settings.FontWidthScaleFactor) ? 1f : settings.FontWidthScaleFactor;
 					HorizontalAlignmentType horizontalAlignment = HorizontalAlignmentTypeConverter.ValueOfFileData (
 						settings.HorizontalAlignment
 					);

@@ -35,6 +35,17 @@ namespace Telrivia.Tests
             return zip;
         }
 
+        /// <summary>The "fonts" archive, shipping an installed TrueType font (IPA Gothic) as FONT/font.ttf.</summary>
+        public static string FontArchive()
+        {
+            string zip = Archive("fonts");
+            using (ZipArchive archive = ZipFile.Open(zip, ZipArchiveMode.Update))
+            {
+                archive.CreateEntryFromFile("/usr/share/fonts/opentype/ipafont-gothic/ipag.ttf", "FONT/font.ttf");
+            }
+            return zip;
+        }
+
         /// <summary>Points the machine-wide settings (Mono's registry) at a folder of the tests' own.</summary>
         public static void UseOwnRegistry()
         {
