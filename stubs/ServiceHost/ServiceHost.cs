@@ -59,7 +59,14 @@ namespace Telrivia.Stubs
             listener.Start();
             foreach (HostedService service in sServices.Values.Where(s => s.StartMode == "Auto"))
             {
-                service.Start();
+                try
+                {
+                    service.Start();
+                }
+                catch (Exception ex)
+                {
+                    Console.WriteLine(service.Name + " did not start: " + ex.ToString().Replace(Environment.NewLine, " "));
+                }
             }
             Console.WriteLine("service host ready");
             while (true)

@@ -43,10 +43,7 @@ namespace Telrivia.Tests
         {
             using (ServiceHostProcess host = new ServiceHostProcess())
             {
-                TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-                probe.Start();
-                int newPort = ((IPEndPoint)probe.LocalEndpoint).Port;
-                probe.Stop();
+                int newPort = ServiceHostProcess.FreePorts(1)[0];
                 Telrivia.SmaPri.Utility.UserDefaults.StandardUserDefaults.ServerPortString = newPort.ToString();
 
                 Assert.Equal("OK", host.Control("command SmaPriDriver 128"));

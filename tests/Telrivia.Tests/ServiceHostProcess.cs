@@ -26,9 +26,10 @@ namespace Telrivia.Tests
         {
             TestData.UseOwnRegistry();
             Root = TestData.NewDirectory();
-            ServerPort = FreePort();
-            ConfigPort = FreePort();
-            ControlPort = FreePort();
+            int[] ports = FreePorts(3);
+            ServerPort = ports[0];
+            ConfigPort = ports[1];
+            ControlPort = ports[2];
             Environment.SetEnvironmentVariable("MONO_EVENTLOG_TYPE", "local:" + Path.Combine(Root, "eventlog"));
 
             using (RegistryKey key = Registry.LocalMachine.CreateSubKey(@"SOFTWARE\TELRIVIA\SmaPri Driver"))
@@ -69,13 +70,22 @@ namespace Telrivia.Tests
             }
         }
 
-        private static int FreePort()
+        /// <summary>Ports free now, all different.</summary>
+        public static int[] FreePorts(int count)
         {
-            TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
-            return port;
+            TcpListener[] listeners = new TcpListener[count];
+            int[] ports = new int[count];
+            for (int i = 0; i < count; i++)
+            {
+                listeners[i] = new TcpListener(IPAddress.Loopback, 0);
+                listeners[i].Start();
+                ports[i] = ((IPEndPoint)listeners[i].LocalEndpoint).Port;
+            }
+            foreach (TcpListener listener in listeners)
+            {
+                listener.Stop();
+            }
+            return ports;
         }
 
         /// <summary>Sends a control request to the host, as the control manager's clients do.</summary>

@@ -69,12 +69,16 @@ namespace Telrivia.Tests
             });
 
             Assert.Equal("OK", Text(items, "/response/result"));
-            Assert.Equal(new[] { "text:code:10:0" }, items.SelectNodes("/response/input").Cast<XmlElement>()
+            Assert.Equal(new[] { "text:code:10:0", "table:fruit:4:" }, items.SelectNodes("/response/input").Cast<XmlElement>()
                 .Select(i => string.Join(":", i.GetAttribute("type"), i.GetAttribute("name"), i.GetAttribute("length"), i.GetAttribute("defaultValue"))));
             Assert.Equal(new[] { "3:true", "5:false" }, items.SelectNodes("/response/speed").Cast<XmlElement>()
                 .Select(i => i.GetAttribute("settingValue") + ":" + i.GetAttribute("default")));
             Assert.Equal("-50", Text(items, "/response/verticalPositionCorrection/@minValue"));
             Assert.Equal("999", Text(items, "/response/numberOfSheetsCut/@maxValue"));
+            Assert.Equal("1", Text(items, "/response/input[2]/@tableIdNumber"));
+            Assert.Equal("Fruits", Text(items, "/response/table/@name"));
+            Assert.Equal(new[] { "1:APPLE", "2:ORANGE" }, items.SelectNodes("/response/table/record").Cast<XmlElement>()
+                .Select(r => r.GetAttribute("registrationNumber") + ":" + r.SelectSingleNode("stringValue").InnerText));
 
             XmlDocument first = mHost.Post("/Format/InputItem", new NameValueCollection
             {

@@ -92,22 +92,13 @@ namespace Telrivia.Tests
             return node == null ? null : node.InnerText;
         }
 
-        private static int FreePort()
-        {
-            System.Net.Sockets.TcpListener probe = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
-            probe.Start();
-            int port = ((System.Net.IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
-            return port;
-        }
-
         [Fact]
         public void StartModePortAndLogLevelAreApplied()
         {
             using (ServiceHostProcess host = new ServiceHostProcess())
             using (ToolWindow tool = new ToolWindow(host))
             {
-                int port = FreePort();
+                int port = ServiceHostProcess.FreePorts(1)[0];
                 tool.Do(w => ToolWindow.Control<TabControl>(w, "tabControl").SelectedIndex = 1);
                 tool.Choose("comboBoxServiceStartMode", "手動");
                 tool.Choose("comboBoxLogLevel", "警告");
