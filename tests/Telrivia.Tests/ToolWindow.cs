@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 using System.Security.Principal;
 using System.Threading;
@@ -61,7 +62,7 @@ namespace Telrivia.Tests
 
         private void Watch()
         {
-            foreach (Form form in new List<Form>(Application.OpenForms.Cast()))
+            foreach (Form form in Application.OpenForms.Cast<Form>().ToList())
             {
                 if (form.GetType().Name == "MessageBoxForm")
                 {
@@ -160,17 +161,6 @@ namespace Telrivia.Tests
             {
             }
             mThread.Join(10000);
-        }
-    }
-
-    internal static class FormCollectionExtensions
-    {
-        public static IEnumerable<Form> Cast(this FormCollection forms)
-        {
-            foreach (Form form in forms)
-            {
-                yield return form;
-            }
         }
     }
 }

@@ -19,7 +19,6 @@ namespace Telrivia.SmaPri.Driver.Handlers
         string executablePath = Path.GetDirectoryName(System.Windows.Forms.Application.ExecutablePath);
         string iconPath = Path.Combine(executablePath, "favicon.ico");
 
-        long size = 0;
         using (var sourceStream = new FileStream(iconPath, FileMode.Open, FileAccess.Read))
         {
           httpResponse.StatusCode = 200;
@@ -32,8 +31,6 @@ namespace Telrivia.SmaPri.Driver.Handlers
           while (readSize > 0)
           {
             destStream.Write(buffer, 0, readSize);
-
-            size += readSize;
 
             readSize = sourceStream.Read(buffer, 0, buffer.Length);
           }
