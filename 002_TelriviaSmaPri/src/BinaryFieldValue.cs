@@ -55,7 +55,7 @@ namespace Telrivia.SmaPri
 			int length = fileData.Length;
 
 			// 印刷可能な情報が存在する場合
-			if (length > 0)
+			if (length > 0 && printValueBytes != null)
 			{
 				FillingType filling = FillingTypeConverter.ValueOfFileData(fileData.Filling);
 
