@@ -213,8 +213,8 @@ namespace Telrivia.SmaPri
 			int dy = Math.Max(dY - top * 1000, 0);
 
 			int height = Height;
-			left = Math.Max(left, 0);
-			top = Math.Max(top, 0);
+			left = Math.Min(Math.Max(left, 0), mWidth - 1);
+			top = Math.Min(Math.Max(top, 0), height - 1);
 			// Clamping to the last column and row repeats the edge pixels instead of reading past
 			// the image.
 			right = Math.Min(right, mWidth - 1);
@@ -754,8 +754,8 @@ namespace Telrivia.SmaPri
 		/// <param name="stream">出力先のストリームを指定します。</param>
 		public void Save(Stream stream)
 		{
-			// Top-down (negative height) images and empty ones write nothing at all.
-			if (mHeight > 0 && mWidth > 0)
+			// Empty images write nothing at all; top-down ones keep their negative height.
+			if (mHeight != 0 && mWidth > 0)
 			{
 				byte[] fileInfo = new byte[14];
 				byte[] bitmapData = new byte[40];
