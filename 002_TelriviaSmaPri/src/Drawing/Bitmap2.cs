@@ -103,7 +103,7 @@ namespace Telrivia.SmaPri.Drawing
 			{
 				// The copy-back must happen before UnlockBits; edits made after unlocking would
 				// never reach the bitmap.
-				if (this.mBitmapData != null)
+				if (disposing && this.mBitmapData != null)
 				{
 					IntPtr scanHead = Bitmap2.GetScanHead(this.mBitmapData);
 					Marshal.Copy(this.mBytesData, 0, scanHead, this.mBytesData.Length);
