@@ -72,7 +72,7 @@ namespace Telrivia.SmaPri.Drawing {
 		[DllImport("Gdi32.dll", CharSet = CharSet.Unicode)]
 		protected static extern unsafe bool GetCharABCWidths(IntPtr hdc, uint uFirstChar, uint uLastChar, ABC* lpabc);
 		// テキスト描画
-		[DllImport("User32.dll", CharSet = CharSet.Unicode)]
+		[DllImport("Gdi32.dll", CharSet = CharSet.Unicode)]
 		protected static extern bool SetTextJustification(IntPtr hdc, int nBreakExtra, int nBreakCount);
 		[DllImport("User32.dll", CharSet = CharSet.Unicode)]
 		protected static extern unsafe int DrawText(IntPtr hdc, char* lpString, int nCount, RECT* lpRect, uint uFormat);
@@ -172,10 +172,10 @@ namespace Telrivia.SmaPri.Drawing {
 					SetGraphicsMode(this.mhDC, this.mGraphicsModeOld);
 					
 					// A null Graphics means the handle belongs to this instance and is deleted.
-					// Otherwise it is handed back to its Graphics.
+					// Otherwise it is handed back to its Graphics on explicit disposal.
 					if (this.mGraphics == null) {
 						DCText.DeleteDC(this.mhDC);
-					} else {
+					} else if (disposing) {
 						this.mGraphics.ReleaseHdc(this.mhDC);
 					}
 					DCText.DeleteObject(this.mhBitmap);
@@ -756,12 +756,12 @@ namespace Telrivia.SmaPri.Drawing {
 				int height = size.Height;
 				if (height < rect.Height) {
 					if ((format & TextFormat.DT_VCENTER) != 0) {
-						// Applies only when the text is shorter than the rectangle. Y is computed
-						// from the height alone. Example: height 100 and text 40 give Y 30 for
-						// centre or 60 for bottom, and Height becomes 40.
-						rect.Y = (rect.Height - height) / 2;
+						// Applies only when the text is shorter than the rectangle. Y is offset
+						// from the original top. Example: top 0, height 100 and text 40 give Y 30
+						// for centre or 60 for bottom, and Height becomes 40.
+						rect.Y += (rect.Height - height) / 2;
 					} else if ((format & TextFormat.DT_BOTTOM) != 0) {
-						rect.Y = rect.Height - height;
+						rect.Y += rect.Height - height;
 					}
 					rect.Height = height;
 				}
