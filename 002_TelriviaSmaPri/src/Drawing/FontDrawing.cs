@@ -886,9 +886,10 @@ namespace Telrivia.SmaPri.Drawing
 					// バイト数最大値がある場合の処理
 					if (maxCount > 0)
 					{
-						// 現在行と結合予定の行文字数集計
-						int count1 = outputLines[i].Length;
-						int count2 = outputLines[i + 1].Length;
+						// 現在行と結合予定の行バイト数集計
+						Encoding encode = this.Encoding ?? Encoding.Default;
+						int count1 = encode.GetByteCount(outputLines[i]);
+						int count2 = encode.GetByteCount(outputLines[i + 1]);
 
 						if (count1 + count2 > maxCount)
 						{
