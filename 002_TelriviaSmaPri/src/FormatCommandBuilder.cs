@@ -222,6 +222,10 @@ namespace Telrivia.SmaPri
                                         commandList.Add(commands[i]);
                                     }
                                 }
+                                else if (!isFirstIndex && isLastIndex && ms.Length > 0)
+                                {
+                                    commandList.Add(ms.ToArray());
+                                }
                                 else if (isFirstIndex && isLastIndex)
                                 {
                                     commandList.AddRange(commands);
@@ -353,6 +357,10 @@ namespace Telrivia.SmaPri
                                 {
                                     commandList.Add(commands[i]);
                                 }
+                            }
+                            else if (!isFirstIndex && isLastIndex && ms.Length > 0)
+                            {
+                                commandList.Add(ms.ToArray());
                             }
                             else if (isFirstIndex && isLastIndex)
                             {
