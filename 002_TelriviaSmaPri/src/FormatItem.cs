@@ -398,7 +398,7 @@ namespace Telrivia.SmaPri
                 if (null != encoding)
                 {
                     string yenMark = "¥";
-                    if (result.Contains(yenMark))
+                    if (result.Contains("\\"))
                     {
                         byte[] yenMarkBytes = encoding.GetBytes(yenMark);
                         string yenMarkString = encoding.GetString(yenMarkBytes);
