@@ -744,9 +744,10 @@ namespace Telrivia.SmaPri.Driver.Handlers
                         }
 
                         var graphicFileInfo = new FileInfo(graphicFileName);
-                        var graphicBytes = new byte[graphicFileInfo.Length];
+                        byte[] graphicBytes;
                         try
                         {
+                            graphicBytes = new byte[graphicFileInfo.Length];
                             using (var fs = graphicFileInfo.OpenRead())
                             {
                                 fs.Read(graphicBytes, 0, graphicBytes.Length);
