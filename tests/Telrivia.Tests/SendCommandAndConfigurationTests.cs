@@ -121,6 +121,11 @@ namespace Telrivia.Tests
                     { "__printer_type", "status3" }, { "__crc_enabled", "true" }, { "__receive_timeout", "3000" },
                 }, host.ConfigPort);
                 Assert.Equal("OK", Text(toBluetooth, "/response/result"));
+                XmlDocument badCrc = host.Post("/SetConfiguration", new NameValueCollection
+                {
+                    { "__printer_interface_type", "bluetooth" }, { "__bluetooth_device_address", PrinterStandInProcess.Address }, { "__crc_enabled", "yes" },
+                }, host.ConfigPort);
+                Assert.Equal("NG", Text(badCrc, "/response/result"));
                 UserDefaults defaults = UserDefaults.StandardUserDefaults;
                 Assert.Equal(DestinationType.Bluetooth, defaults.DestinationType);
                 Assert.Equal(PrinterType.Status3, defaults.PrinterType);

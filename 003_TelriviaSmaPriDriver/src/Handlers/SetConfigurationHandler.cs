@@ -410,9 +410,15 @@ namespace Telrivia.SmaPri.Driver.Handlers
             {
                 useSpecificParameters = true;
                 // Boolean.Parse accepts only "true" or "false" in any case; any other text throws
-                // a FormatException, which the ParameterException catch in the caller does not
-                // handle.
-                crcEnabled = Boolean.Parse(useCrcString);
+                // a FormatException, which is reported as a parameter error.
+                try
+                {
+                    crcEnabled = Boolean.Parse(useCrcString);
+                }
+                catch (FormatException e)
+                {
+                    throw new ParameterException("__crc_enabled", e.Message, e);
+                }
             }
 
             Printer printer;
