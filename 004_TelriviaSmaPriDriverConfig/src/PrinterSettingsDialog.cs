@@ -1195,6 +1195,10 @@ namespace Telrivia.SmaPri.Driver.Config
 				{
 					this.SetBluetoothDevice( mBluetoothDeviceAddressDefaultValue , false );
 				}
+				else if ( addressSucceeded == false )
+				{
+					this.comboBoxBluetoothDeviceAddress.Text = string.Empty;
+				}
 
 				if ( timeoutSucceeded == false )
 				{

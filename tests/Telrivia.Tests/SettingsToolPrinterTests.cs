@@ -101,6 +101,21 @@ namespace Telrivia.Tests
                 Assert.Empty(tool.Messages);
                 Assert.Equal("Y", Text(host.Post("/Printer/Port", new NameValueCollection()), "/response/driverName"));
                 Assert.Equal("Y", UserDefaults.StandardUserDefaults.PrinterDriverName);
+
+                // An address typed before switching back to the driver does not keep OK from closing the dialog.
+                tool.OnDialog(dialog =>
+                {
+                    ToolWindow.Control<RadioButton>(dialog, "radioButtonBluetooth").PerformClick();
+                    ToolWindow.Control<ComboBox>(dialog, "comboBoxBluetoothDeviceAddress").Text = "nowhere";
+                    ToolWindow.Control<RadioButton>(dialog, "radioButtonPrinterDriver").PerformClick();
+                    ToolWindow.Control<Button>(dialog, "buttonOK").PerformClick();
+                    if (dialog.DialogResult != DialogResult.OK)
+                    {
+                        dialog.DialogResult = DialogResult.Cancel;
+                    }
+                });
+                tool.Click("buttonPrinterSettings");
+                Assert.Empty(tool.Messages);
             }
         }
     }
