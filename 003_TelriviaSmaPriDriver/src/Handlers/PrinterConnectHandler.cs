@@ -218,8 +218,15 @@ namespace Telrivia.SmaPri.Driver.Handlers
 				{
 					hasConnectionInfo = true;
 					// Accepts only "true" or "false", in any case and with surrounding whitespace.
-					// Other text throws FormatException, not ParameterException.
-					checksum = Boolean.Parse(bln);
+					// Other text is reported as a parameter error.
+					try
+					{
+						checksum = Boolean.Parse(bln);
+					}
+					catch (FormatException e)
+					{
+						throw new ParameterException(ParameterNameCrc, e.Message, e);
+					}
 				}
 			}
 
