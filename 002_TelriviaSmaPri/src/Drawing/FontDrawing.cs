@@ -781,12 +781,11 @@ namespace Telrivia.SmaPri.Drawing
 				bool isBold = (font.Style & FontStyle.Bold) == FontStyle.Bold;
 				if (isBold)
 				{
-					// 700 and 400 are the GDI bold and normal weights.
-					logFont.lfWeight = 700;
+					logFont.lfWeight = (int)LogFontWeight.FW_BOLD;
 				}
 				else
 				{
-					logFont.lfWeight = 400;
+					logFont.lfWeight = (int)LogFontWeight.FW_NORMAL;
 				}
 
 				bool isItalic = (font.Style & FontStyle.Italic) == FontStyle.Italic;
@@ -819,11 +818,11 @@ namespace Telrivia.SmaPri.Drawing
 					logFont.lfStrikeOut = 0;
 				}
 
-				logFont.lfCharSet = 1; // DEFAULT_CHARSET
-				logFont.lfOutPrecision = 4; // OUT_TT_PRECIS
-				logFont.lfClipPrecision = 0; // CLIP_DEFAULT_PRECIS
-				logFont.lfQuality = 3;
-				logFont.lfPitchAndFamily = 0; // DEFAULT_PITCH | FF_DONTCARE
+				logFont.lfCharSet = (byte)LogFontCharSet.DEFAULT_CHARSET;
+				logFont.lfOutPrecision = (byte)LogFontOutPrecision.OUT_TT_PRECIS;
+				logFont.lfClipPrecision = (byte)LogFontClipPrecision.CLIP_DEFAULT_PRECIS;
+				logFont.lfQuality = (byte)LogFontQuality.NONANTIALIASED_QUALITY;
+				logFont.lfPitchAndFamily = (byte)((byte)LogFontPitch.DEFAULT_PITCH | (byte)LogFontFamily.FF_DONTCARE);
 				logFont.lfFaceName = font.Name;
 			}
 
