@@ -1,5 +1,5 @@
 /*
- * Stand-in for the parts of Windows' gdi32 (and kernel32's IsDBCSLeadByte) that 002's DCText and
+ * Stand-in for the parts of Windows' gdi32 (and kernel32's IsDBCSLeadByte) that Telrivia.SmaPri's DCText and
  * FontDrawing call, which Mono lacks. Mapped with Mono's dllmap in Telrivia.SmaPri.dll.config.
  *
  * On Mono the HDC that Graphics.GetHdc gives is the GpGraphics itself, busy while the HDC is out.

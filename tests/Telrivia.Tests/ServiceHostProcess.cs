@@ -66,7 +66,7 @@ namespace Telrivia.Tests
             get
             {
                 string configuration = Path.GetFileName(AppDomain.CurrentDomain.BaseDirectory.TrimEnd(Path.DirectorySeparatorChar));
-                return Path.Combine(Path.GetDirectoryName(TestData.DataDirectory), "..", "003_TelriviaSmaPriDriver", "bin", configuration);
+                return Path.Combine(Path.GetDirectoryName(TestData.DataDirectory), "..", "Telrivia.SmaPri.Driver", "bin", configuration);
             }
         }
 

@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Telrivia.Tests
 {
-    /// <summary>001's UsbPrinter against the printer stand-in listed as a USB device (the USB stand-in).</summary>
+    /// <summary>Telrivia.Printers' UsbPrinter against the printer stand-in listed as a USB device (the USB stand-in).</summary>
     public class UsbPrinterTests
     {
         private static PrinterStandInProcess UsbPrinterStandIn()
