@@ -164,9 +164,8 @@ namespace Telrivia.Printers
 		{
 			get
 			{
-				// A reply is expected for every protocol except Status4. Status4 over Bluetooth is
-				// the exception and also replies.
-				bool ret = (mProtocol != PrinterProtocolType.Status4 ||		
+				// A reply is expected for Status4, and over Bluetooth for every protocol.
+				bool ret = (mProtocol == PrinterProtocolType.Status4 ||		
 							mPrinterInterface == PrinterInterfaceType.Bluetooth);
 
 				return ret;

@@ -9,9 +9,9 @@ namespace Telrivia.Tests
     /// <summary>Telrivia.Printers' UsbPrinter against the printer stand-in listed as a USB device (the USB stand-in).</summary>
     public class UsbPrinterTests
     {
-        private static PrinterStandInProcess UsbPrinterStandIn()
+        private static PrinterStandInProcess UsbPrinterStandIn(string protocol = "status3", bool crc = false)
         {
-            PrinterStandInProcess printer = new PrinterStandInProcess();
+            PrinterStandInProcess printer = new PrinterStandInProcess(protocol, crc);
             string devices = Path.Combine(printer.Folder, "usb.txt");
             File.WriteAllText(devices, "vid_0828,pid_0001,A1," + printer.Port + "\n");
             Environment.SetEnvironmentVariable("TELRIVIA_USB_DEVICES", devices);
@@ -66,6 +66,14 @@ namespace Telrivia.Tests
                 {
                     Assert.Equal("USB プリンタが接続されていません", Assert.Throws<IOException>(() => any.Connect()).Message);
                 }
+            }
+
+            // Status4 over USB: the printer answers each print frame, here NAK to a frame whose CRC does not match
+            using (PrinterStandInProcess standIn = UsbPrinterStandIn("status4", true))
+            using (UsbPrinter printer = new UsbPrinter("A1", PrinterProtocolType.Status4, false))
+            {
+                printer.Connect();
+                Assert.Throws<PrinterErrorException>(() => printer.WritePrintCommand(Encoding.ASCII.GetBytes("\x02\x1b" + "A\x1bZ\x03" + "00"), false));
             }
         }
     }
